@@ -408,7 +408,7 @@ namespace AnalyzerMobile.Web.Handlers
                         HierarchyMember m;
                         if (recent)
                         {
-                            m = new HierarchyMember(item.Key, item.Name, Resources.GetIconURL(item, "small"));
+                            m = new HierarchyMember(item.Key, item.Name, Resources.GetIconURL(item, "small"), MemberClickAction.Drilldown);
                         }
                         else
                         {

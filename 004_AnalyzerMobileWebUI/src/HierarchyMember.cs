@@ -57,6 +57,10 @@ namespace AnalyzerMobile.Web.UI
 		#region Properties
 		public MemberType Type { get; set; }
 		public string Key { get; set; }
+		/// <summary>
+		/// The name a member list finds the member by: its key.
+		/// </summary>
+		public string HierarchyAlias { get { return Key; } }
 		public string Caption { get; set; }
 		public bool Editable { get; set; }
 		public bool IsLeaf { get; set; }

@@ -47,8 +47,8 @@ namespace AnalyzerMobile.Web.UI
 		{
 			_style = new HierarchyStyle();
 			_currentMember = new HierarchyMember(MemberType.Member);
-			_members = new HierarchyMemberList();
-			_searchResults = new HierarchyMemberList();
+			_members = new HierarchyMemberList(this);
+			_searchResults = new HierarchyMemberList(this);
 			_history = new Stack<HierarchyStep>();
 		}
 		#endregion

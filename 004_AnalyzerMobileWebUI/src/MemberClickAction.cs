@@ -1,0 +1,8 @@
+namespace AnalyzerMobile.Web.UI
+{
+	public enum MemberClickAction
+	{
+		Drilldown,
+		Redirect
+	}
+}
