@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net;
@@ -6,6 +7,7 @@ using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using System.Xml.Linq;
 using Xunit;
 
 namespace AnalyzerMobile.Tests
@@ -50,12 +52,12 @@ namespace AnalyzerMobile.Tests
             _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
-            Client = NewClient();
+            HttpClient client = NewClient();
             for (int i = 0; ; i++)
             {
                 try
                 {
-                    if (Client.GetAsync("Default.aspx").Result.StatusCode == HttpStatusCode.OK)
+                    if (client.GetAsync("Default.aspx").Result.StatusCode == HttpStatusCode.OK)
                         break;
                 }
                 catch (AggregateException) when (i < 240 && !_process.HasExited)
@@ -67,11 +69,6 @@ namespace AnalyzerMobile.Tests
 
         public string BaseUrl { get; private set; }
 
-        /// <summary>
-        /// A client that has opened Default.aspx, and so holds the page's session.
-        /// </summary>
-        public HttpClient Client { get; private set; }
-
         public string Output
         {
             get { lock (_output) return _output.ToString(); }
@@ -82,9 +79,26 @@ namespace AnalyzerMobile.Tests
             return new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(BaseUrl) };
         }
 
-        public string Get(string path)
+        /// <summary>
+        /// A client that has opened Default.aspx, and so holds the page's session.
+        /// </summary>
+        public HttpClient NewSession()
         {
-            return Client.GetStringAsync(path).Result;
+            HttpClient client = NewClient();
+            client.GetStringAsync("Default.aspx").Wait();
+            return client;
+        }
+
+        /// <summary>
+        /// Posts a command to the Ajax endpoint (with query, the endpoint's query string) and gives its response element.
+        /// </summary>
+        public static XElement Ajax(HttpClient client, string component, string command, string parameters = null, string query = "")
+        {
+            var form = new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { "component", component }, { "command", command }, { "parameters", parameters ?? "" }
+            });
+            return XElement.Parse(client.PostAsync("React.ashx" + query, form).Result.Content.ReadAsStringAsync().Result);
         }
 
         public void Dispose()

@@ -318,7 +318,8 @@ namespace AnalyzerMobile.Web.Handlers
 
         private ClientRequest ParseRequest(HttpContext context)
         {
-            return new ClientRequest();
+            HttpRequest request = context.Request;
+            return new ClientRequest(request["component"], request["command"], request["parameters"]);
         }
 
         public bool IsReusable
@@ -331,6 +332,46 @@ namespace AnalyzerMobile.Web.Handlers
 
         public void ProcessRequest(HttpContext context)
         {
+            ClientRequest request = ParseRequest(context);
+
+            // A new session means the request came without the session that the page opened.
+            if (context.Session.IsNewSession)
+            {
+                _response = AjaxResponse.SessionExpired;
+            }
+            else if (request.Component == "report")
+            {
+                switch (request.Command)
+                {
+                    case "GetReportHTML":
+                        _response = ReportHelper.GetReportHTML(request.Parameters);
+                        break;
+                    case "CloseReport":
+                        _response = ReportHelper.CloseReport();
+                        break;
+                    case "GetSheetListHTML":
+                        _response = ReportHelper.GetSheetListHTML();
+                        break;
+                    case "GetSheets":
+                        _response = ReportHelper.GetSheets();
+                        break;
+                    case "SetFavorite":
+                        _response = ReportHelper.SetFavorite(true);
+                        break;
+                    case "RemoveFavorite":
+                        _response = ReportHelper.SetFavorite(false);
+                        break;
+                    default:
+                        _response = ReportHelper.DoServerCommand(request.Command, request.Parameters);
+                        break;
+                }
+            }
+            else
+            {
+                _response = AjaxResponse.Empty;
+            }
+
+            _response.Render(context.Response);
         }
     }
 

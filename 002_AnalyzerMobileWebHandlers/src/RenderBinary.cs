@@ -25,6 +25,13 @@ namespace AnalyzerMobile.Web.Handlers
 
         public void ProcessRequest(HttpContext context)
         {
+            GraphicsChart chart = context.Session[AmConstant.Chart] as GraphicsChart;
+            // No chart in the session: the user's session is gone or never opened a report.
+            if (chart == null)
+                throw new AuthenticationException("No chart in the session");
+
+            context.Response.ContentType = "image/png";
+            chart.WritePng(context.Response.OutputStream);
         }
 
         #endregion

@@ -25,6 +25,15 @@ namespace AnalyzerMobile.Web.Handlers
 
         public void ProcessRequest(HttpContext context)
         {
+            GraphicsChart chart = context.Session[AmConstant.Chart] as GraphicsChart;
+            if (chart == null)
+            {
+                AjaxResponse.SessionExpired.Render(context.Response);
+                return;
+            }
+
+            context.Response.ContentType = "text/xml";
+            context.Response.Write(chart.ToXml());
         }
 
         #endregion
