@@ -366,6 +366,13 @@ namespace AnalyzerMobile.Web.Handlers
                         break;
                 }
             }
+            else if (request.Component == "hierarchy")
+            {
+                HierarchyList.QueryHandler = MetaHelper.QueryChildren;
+                HierarchyList.SearchHandler = MetaHelper.SearchReports;
+                HierarchyList.ProcessRequest(request.Command, request.Parameters);
+                _response = new AjaxResponse(ContentType.HTML, HierarchyList.GetResult());
+            }
             else
             {
                 _response = AjaxResponse.Empty;
@@ -386,6 +393,12 @@ namespace AnalyzerMobile.Web.Handlers
         static internal List<HierarchyMember> QueryChildren(string key)
         {
             List<HierarchyMember> members = null;
+
+            // The null key (home, the first reload) stands for the catalog's root.
+            if (key == null)
+            {
+                key = AmConstant.Root;
+            }
 
             // Keys with the favorite prefix are served from the favorites list; all others query
             // the catalog under the alternate data source.
@@ -428,13 +441,7 @@ namespace AnalyzerMobile.Web.Handlers
             {
                 Katalog k = ConnectionHelper.Connect().Services.Katalog;
 
-                CatalogItem ci = null;
-
-                // The root key is never looked up, so it produces an empty list.
-                if (!key.Equals(AmConstant.Root))
-                {
-                    ci = k.GetCatalogItem(key);
-                }
+                CatalogItem ci = k.GetCatalogItem(key);
 
 
                 if (ci != null)

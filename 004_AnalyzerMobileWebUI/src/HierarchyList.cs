@@ -16,6 +16,7 @@ namespace AnalyzerMobile.Web.UI
 	/// </remarks>
 	public class HierarchyList : BaseControl
 	{
+		private const string InstanceKey = "__HierarchyList_Instance__";
 		#region Constructors
 		public HierarchyList() : this(false)
 		{
@@ -30,6 +31,8 @@ namespace AnalyzerMobile.Web.UI
 			var proxy = GetCurrent();
 			if (proxy == null || reset)
 			{
+				if (reset)
+					System.Web.HttpContext.Current.Session.Remove(InstanceKey);
 				this.ResetInternalList();
             }
 		}
@@ -41,25 +44,19 @@ namespace AnalyzerMobile.Web.UI
 		/// <value><c>true</c> if this instance is expired; otherwise, <c>false</c>.</value>
 		public static bool IsExpired
 		{
-			//每次页面打开不会清空session，导致SearchHandler, EditHandler从上次会话中保存下来
-			//并且控件每次onPreRender时都会重新生成html，*Handler在对象复用的情况下也会保存，这里强迫过期
-			get { return true; }
+			// The list lives in the session until HierarchyList(true) resets it.
+			get { return false; }
 		}
 		/// <summary>
-		/// IsExpired is always true, so every read of this property replaces the session instance
-		/// with a fresh, empty list. Handlers, members and settings assigned through one read are
-		/// gone by the next read.
+		/// The session's list, made by the first read; handlers, members and settings stay with it
+		/// across reads and requests.
 		/// </summary>
 		private static InternalHierarchyList InternalList
 		{
 			get
 			{
-				const string InstanceKey = "__HierarchyList_Instance__";
-
 				System.Web.HttpContext ctx = System.Web.HttpContext.Current;
 				InternalHierarchyList target = ctx.Session[InstanceKey] as InternalHierarchyList;
-				// The session lookup stays but never decides the outcome while IsExpired returns
-				// true; it only matters if IsExpired can become false.
 				if (target == null || IsExpired)
 					ctx.Session[InstanceKey] = target = new InternalHierarchyList();
 
@@ -131,8 +128,8 @@ namespace AnalyzerMobile.Web.UI
 			return ctx.Session["CurrentHierarchyList"] as HierarchyList;
 		}
 		/// <summary>
-		/// Copies the control's display settings into the session list. Properties set after
-		/// construction are not copied, because this runs from the constructor.
+		/// Copies the control's display settings into the session list. It runs again before the
+		/// list renders, so the properties that the page sets after construction reach it too.
 		/// </summary>
 		private void ResetInternalList()
 		{
@@ -157,6 +154,7 @@ namespace AnalyzerMobile.Web.UI
 		protected override void OnPreRender(EventArgs e)
 		{
 			base.OnPreRender(e);
+			ResetInternalList();
 			InternalList.Render(null);
 		}
 		/// <summary>

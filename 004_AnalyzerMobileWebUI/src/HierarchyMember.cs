@@ -29,27 +29,20 @@ namespace AnalyzerMobile.Web.UI
 		{
 			this.Type = type;
 		}
-		/// <summary>
-		/// Caption is set from the key, not from the caption argument, so the displayed text always
-		/// equals the key.
-		/// </summary>
 		public HierarchyMember(string key, string caption)
 		{
 			this.Key = key;
-			this.Caption = this.Key;
+			this.Caption = caption;
 			this.ClickAction = MemberClickAction.Drilldown;
 		}
 		public HierarchyMember(string key, string caption, MemberClickAction clickAction)
 			: this(key, caption, null, clickAction)
 		{
 		}
-		/// <summary>
-		/// Caption again copies the key; the caption argument is not used here either.
-		/// </summary>
 		public HierarchyMember(string key, string caption, string icon, MemberClickAction clickAction)
 		{
 			this.Key = key;
-			this.Caption = this.Key;
+			this.Caption = caption;
 			this.Icon = icon;
 			this.ClickAction = clickAction;
 		}
@@ -102,7 +95,7 @@ namespace AnalyzerMobile.Web.UI
 				o.WriteAttribute("onclick", string.Format("$.Hierarchy.Drilldown('{0}')", HttpUtility.JavaScriptStringEncode(Key)), true);
 			else if (!string.IsNullOrEmpty(ClientScript))
 				o.WriteAttribute("onclick", ClientScript, true);
-			o.WriteStyleAttribute("width", "90%");
+			o.WriteAttribute("style", "width:90%");
 			o.Write(HtmlTextWriter.TagRightChar);
 
 #region LITERAL CONTENT
@@ -111,9 +104,7 @@ namespace AnalyzerMobile.Web.UI
 
 			o.WriteEndTag("a");
 			o.WriteBeginTag("img");
-			o.WriteStyleAttribute("width", "20px");
-			o.WriteStyleAttribute("height", "100%");
-			o.WriteStyleAttribute("horizontalalign", "right");
+			o.WriteAttribute("style", "width:20px;height:100%;horizontalalign:right");
 			o.WriteAttribute("hspace", "3");
 			o.WriteAttribute("src", Owner.MapImage(IsLeaf ? "leaf_value.gif" : "navout_value.gif"));
 			o.WriteAttribute("border", "0");
@@ -157,7 +148,7 @@ namespace AnalyzerMobile.Web.UI
 				o.WriteAttribute("onclick", string.Format("$.Hierarchy.Drilldown('{0}')", HttpUtility.JavaScriptStringEncode(Key)), true);
 			else if (!string.IsNullOrEmpty(ClientScript))
 				o.WriteAttribute("onclick", ClientScript, true);
-			o.WriteStyleAttribute("width", "100%");
+			o.WriteAttribute("style", "width:100%");
 			o.Write(HtmlTextWriter.TagRightChar);
 
 			o.Write(string.Format("<font color=\"{0}\" >{1}</font> ",

@@ -108,9 +108,9 @@ namespace AnalyzerMobile.Web.UI
 				return;
 			}
 
-			// The step stores the same Members list instance that is appended to next, so the
-			// saved step and the current list share contents.
+			// The step keeps the rows and member of before; the new level gets its own.
 			_history.Push(new HierarchyStep(this, this.Title, this.CurrentMember, this.Members));
+			_members = new HierarchyMemberList(this);
 
 			if (this.QueryHandler != null)
 				FillMembers(this.QueryHandler(key));
@@ -121,9 +121,7 @@ namespace AnalyzerMobile.Web.UI
 				member.Owner = this;
 			});
 
-			// This mutates the member object already saved in the pushed step, so that step's
-			// CurrentMember key changes as well.
-			this.CurrentMember.Key = key;
+			this.CurrentMember = new HierarchyMember(MemberType.Member) { Key = key };
 		}
 		/// <summary>
 		/// A null list from the query handler throws here.
@@ -146,8 +144,6 @@ namespace AnalyzerMobile.Web.UI
 
 			HierarchyStep previous = _history.Pop();
 
-			// Clearing also empties previous.Members when it is the same list instance, in which
-			// case nothing is copied back.
 			Members.Clear();
 			previous.Members.ForEach(delegate(HierarchyMember member)
 			{
@@ -168,10 +164,17 @@ namespace AnalyzerMobile.Web.UI
 			if (EditHandler != null)
 				EditHandler(parameters);
 		}
+		/// <summary>
+		/// The search handler's result takes the place of the rows.
+		/// </summary>
 		public void DoSearch(string criteria)
 		{
+			_lastCriteria = criteria;
 			if (SearchHandler != null)
-				SearchHandler(criteria);
+			{
+				Members.Clear();
+				FillMembers(SearchHandler(criteria));
+			}
 		}
 		internal string MapImage(string filename)
 		{
@@ -212,8 +215,7 @@ namespace AnalyzerMobile.Web.UI
 			o.WriteEndTag("div");
 			o.WriteLine();
 
-			// The script variable lines are wrapped in an HTML comment, not a script element.
-			o.WriteFullBeginTag("!--");
+			o.WriteFullBeginTag("script");
 
 			// 获取当前树结构
 			RenderScript(o, string.Format("$.Hierarchy.Current = {0};", HttpUtility.JavaScriptStringEncode(CurrentKey, true)));
@@ -230,7 +232,7 @@ namespace AnalyzerMobile.Web.UI
 			// 获取存储的查询条件
 			RenderScript(o, string.Format("$.Hierarchy.LastCriteria = '{0}';", HttpUtility.JavaScriptStringEncode(_lastCriteria)));
 
-			o.WriteEndTag("!--");
+			o.WriteEndTag("script");
 		}
 		/// <summary>
 		/// 渲染树头部，包含标题和按钮
@@ -316,31 +318,27 @@ namespace AnalyzerMobile.Web.UI
 			o.WriteBeginTag("div");
 			o.WriteAttribute("id", "Search");
 			o.WriteAttribute("class", "SearchInfo");
-			o.WriteStyleAttribute("display", "none");
+			o.WriteAttribute("style", "display:none");
 			o.Write(HtmlTextWriter.TagRightChar);
 
 			o.WriteBeginTag("table");
-			o.WriteStyleAttribute("width", "100%");
+			o.WriteAttribute("style", "width:100%");
 			o.Write(HtmlTextWriter.TagRightChar);
 
 			o.WriteBeginTag("tr");
-			o.WriteStyleAttribute("background-color", ColorTranslator.ToHtml(this.Style.Background));
+			o.WriteAttribute("style", "background-color:" + ColorTranslator.ToHtml(this.Style.Background));
 			o.Write(HtmlTextWriter.TagRightChar);
 
 			o.WriteBeginTag("td");
-			o.WriteStyleAttribute("height", "30px");
+			o.WriteAttribute("style", "height:30px");
 			o.WriteAttribute("align", "center");
 			o.Write(HtmlTextWriter.TagRightChar);
 
-			// The previous-query label appears only when earlier criteria exist; DoSearch never
-			// sets _lastCriteria.
+			// The previous-query label appears only when earlier criteria exist.
 			if (!string.IsNullOrEmpty(_lastCriteria))
 			{
 				o.WriteBeginTag("div");
-				o.WriteStyleAttribute("float", "left");
-				o.WriteStyleAttribute("width", "20%");
-				o.WriteStyleAttribute("font-size", "12px");
-				o.WriteStyleAttribute("text-align", "right");
+				o.WriteAttribute("style", "float:left;width:20%;font-size:12px;text-align:right");
 				o.Write(HtmlTextWriter.TagRightChar);
 #region LITERAL CONTENT
 				o.Write("现上一次查询内容：");
@@ -349,15 +347,12 @@ namespace AnalyzerMobile.Web.UI
 			}
 
 			o.WriteBeginTag("div");
-			o.WriteStyleAttribute("float", "left");
-			o.WriteStyleAttribute("width", "60%");
-			o.WriteStyleAttribute("font-size", "12px");
+			o.WriteAttribute("style", "float:left;width:60%;font-size:12px");
 			o.Write(HtmlTextWriter.TagRightChar);
 
 			o.WriteBeginTag("input");
 			o.WriteAttribute("value", _lastCriteria);
-			o.WriteStyleAttribute("font-size", "12px");
-			o.WriteStyleAttribute("width", "130px");
+			o.WriteAttribute("style", "font-size:12px;width:130px");
 			o.WriteAttribute("id", "SearchText");
 			o.WriteAttribute("textMode", "SingleLine");
 			o.WriteAttribute("type", "text");

@@ -112,11 +112,13 @@ namespace AnalyzerMobile.Adapter.Connectivity
         }
 
         /// <summary>
-        /// The item's subfolders, then its reports.
+        /// The item's subfolders, then its reports; a report has none.
         /// </summary>
         public Collection GetChildren(CatalogItem item)
         {
             string folder = item.Key == AmConstant.Root ? Folder : PathOf(item.Key);
+            if (!Directory.Exists(folder))
+                return new Collection { Items = new List<CatalogItem>() };
             IEnumerable<string> paths = Directory.GetDirectories(folder).OrderBy(p => p)
                 .Concat(Directory.GetFiles(folder, "*.xpt").OrderBy(p => p));
             return new Collection { Items = paths.Select(ItemOf).ToList() };
