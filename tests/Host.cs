@@ -49,7 +49,6 @@ namespace AnalyzerMobile.Tests
                 start.EnvironmentVariables["APP_ROOT"] = appRoot;
             _process = Process.Start(start);
             _process.OutputDataReceived += (s, e) => { lock (_output) _output.AppendLine(e.Data); };
-            _process.ErrorDataReceived += (s, e) => { };
             _process.BeginOutputReadLine();
             _process.BeginErrorReadLine();
             HttpClient client = NewClient();
