@@ -22,6 +22,7 @@ namespace AnalyzerMobile.Web.Configuration
 		{
 			_filename = filename;
 			_target = target;
+			Directory.CreateDirectory(Path.GetDirectoryName(filename));
 		}
 
 		[MethodImpl(MethodImplOptions.NoInlining)]
@@ -47,7 +48,6 @@ namespace AnalyzerMobile.Web.Configuration
 		{
 			lock (this)
 			{
-				Directory.CreateDirectory(Path.GetDirectoryName(_filename));
 				File.AppendAllText(_filename, String.Format("{0:yyyy-MM-dd HH:mm:ss} {1} {2}{3}", DateTime.Now, level, message, Environment.NewLine));
 			}
 		}

@@ -68,13 +68,8 @@ namespace AnalyzerMobile.Adapter.Client
         public DrillReportView(string key)
         {
             _key = key;
-            _sheets = Sheets(key);
+            _sheets = Katalog.Sheets(key);
             IsInitialized = true;
-        }
-
-        internal static XElement[] Sheets(string key)
-        {
-            return XDocument.Load(Katalog.PathOf(key)).Root.Elements("sheet").ToArray();
         }
 
         public override string AbandonAll()
@@ -92,7 +87,7 @@ namespace AnalyzerMobile.Adapter.Client
         public static string GetLineWiseReport(string file, object viewState, object state, bool partial,
             double startRow, double endRow, int fontSize, string fontName)
         {
-            IEnumerable<XElement> rows = Sheets(file).SelectMany(s => s.Elements("row"));
+            IEnumerable<XElement> rows = Katalog.Sheets(file).SelectMany(s => s.Elements("row"));
             if (partial)
                 rows = rows.Skip((int)startRow - 1).Take((int)(endRow - startRow) + 1);
             return String.Concat(rows.Select(r => (string)r.Attribute("label") + "\t" + (string)r.Attribute("value") + "\n"));
@@ -129,7 +124,7 @@ namespace AnalyzerMobile.Adapter.Client
 
         public ReportViewer(string key)
         {
-            _sheetNames = DrillReportView.Sheets(key).Select(s => (string)s.Attribute("name")).ToArray();
+            _sheetNames = Katalog.Sheets(key).Select(s => (string)s.Attribute("name")).ToArray();
             State = AMReport.ConnectionState.Open;
         }
 

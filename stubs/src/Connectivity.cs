@@ -102,6 +102,12 @@ namespace AnalyzerMobile.Adapter.Connectivity
             return path.StartsWith(Folder + "/") ? path : null;
         }
 
+        /// <returns>The sheet elements of a report.</returns>
+        internal static XElement[] Sheets(string key)
+        {
+            return XDocument.Load(PathOf(key)).Root.Elements("sheet").ToArray();
+        }
+
         public CatalogItem GetCatalogItem(string key)
         {
             if (key == AmConstant.Root)
@@ -189,7 +195,7 @@ namespace AnalyzerMobile.Adapter.Connectivity
     {
         public GraphicsChart(string key)
         {
-            XElement sheet = XDocument.Load(Katalog.PathOf(key)).Root.Element("sheet");
+            XElement sheet = Katalog.Sheets(key).First();
             Title = (string)sheet.Attribute("name");
             Points = sheet.Elements("row").Select(r => new KeyValuePair<string, double>((string)r.Attribute("label"), (double)r.Attribute("value"))).ToList();
             GraphFormat = "bar";

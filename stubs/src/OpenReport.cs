@@ -23,11 +23,12 @@ namespace AnalyzerMobile.Adapter.Client
             if (!File.Exists(Katalog.PathOf(key)))
                 throw new HttpException(404, "No such report");
 
-            context.Session[AmConstant.Report] = new DrillReportView(key);
+            DrillReportView view = new DrillReportView(key);
+            context.Session[AmConstant.Report] = view;
             context.Session[AmConstant.Chart] = new GraphicsChart(key);
             context.Session[ReportViewer.SessionKey] = new ReportViewer(key);
             context.Response.ContentType = "text/html";
-            context.Response.Write(((DrillReportView)context.Session[AmConstant.Report]).AbandonAll());
+            context.Response.Write(view.AbandonAll());
         }
     }
 }
