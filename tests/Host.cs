@@ -59,9 +59,11 @@ namespace AnalyzerMobile.Tests
                     if (client.GetAsync("Default.aspx").Result.StatusCode == HttpStatusCode.OK)
                         break;
                 }
-                catch (AggregateException) when (i < 240 && !_process.HasExited)
+                catch (AggregateException)
                 {
                 }
+                if (i >= 240 || _process.HasExited)
+                    throw new InvalidOperationException("The host did not start:\n" + Output);
                 Thread.Sleep(500);
             }
         }
