@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
@@ -38,9 +39,15 @@ namespace AnalyzerMobile.Tests
         }
 
         [Fact]
-        public void SearchAllListsEveryReport()
+        public void SearchAllListsEveryReportInSearchModeUntilADrilldown()
         {
-            Assert.Equal(new[] { "Budget", "Costs", "Q1", "Q2" }, Rows(_host.NewSession(), "search-all"));
+            HttpClient client = _host.NewSession();
+            Assert.Equal(new[] { "Budget", "Costs", "Q1", "Q2" }, Rows(client, "search-all"));
+            string answer = Host.Ajax(client, "hierarchy", "search-all").Value;
+            Assert.Contains("<script>$.Hierarchy.Current = ", answer);
+            Assert.DoesNotContain("\uFEFF", answer, StringComparison.Ordinal);
+            Assert.Contains("$.Hierarchy.SearchMode = true;", answer);
+            Assert.Contains("$.Hierarchy.SearchMode = false;", Host.Ajax(client, "hierarchy", "drilldown", "Sales").Value);
         }
 
         [Fact]
@@ -59,7 +66,7 @@ namespace AnalyzerMobile.Tests
             string page = _host.NewClient().GetStringAsync("Default.aspx").Result;
             Assert.Contains(">Reports - [", page);
             Assert.Contains("src=\"/scripts/hierarchy.js", page);
-            Assert.Contains("<script>$.Hierarchy.Current = ", page);
+            Assert.Matches(@"</div>\s*<script>\$\.Hierarchy\.Current = ", page);
         }
 
         [Fact]

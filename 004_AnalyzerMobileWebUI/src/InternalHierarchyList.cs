@@ -111,6 +111,7 @@ namespace AnalyzerMobile.Web.UI
 			// The step keeps the rows and member of before; the new level gets its own.
 			_history.Push(new HierarchyStep(this, this.Title, this.CurrentMember, this.Members));
 			_members = new HierarchyMemberList(this);
+			_searchMode = false;
 
 			if (this.QueryHandler != null)
 				FillMembers(this.QueryHandler(key));
@@ -165,11 +166,12 @@ namespace AnalyzerMobile.Web.UI
 				EditHandler(parameters);
 		}
 		/// <summary>
-		/// The search handler's result takes the place of the rows.
+		/// The search handler's result takes the place of the rows, in search mode until the next drilldown.
 		/// </summary>
 		public void DoSearch(string criteria)
 		{
 			_lastCriteria = criteria;
+			_searchMode = true;
 			if (SearchHandler != null)
 			{
 				Members.Clear();
@@ -439,9 +441,9 @@ namespace AnalyzerMobile.Web.UI
 			o.WriteLine(script);
 		}
 		/// <summary>
-		/// The HTML goes through a StringWriter, and the script lines through a separate UTF-16
-		/// stream. That stream is decoded with the same encoding so the two parts can be joined as
-		/// strings.
+		/// The HTML goes through a StringWriter, and the script element through a separate UTF-16
+		/// stream, written without a byte-order mark. That stream is decoded with the same encoding
+		/// so the two parts can be joined as strings.
 		/// </summary>
 		public string RenderContent()
 		{
@@ -469,15 +471,17 @@ namespace AnalyzerMobile.Web.UI
 			RenderFooter(swo);
 
 			MemoryStream ms = new MemoryStream();
-			StreamWriter sw2 = new StreamWriter(ms, Encoding.Unicode);
+			StreamWriter sw2 = new StreamWriter(ms, new UnicodeEncoding(false, false));
 			HtmlTextWriter htw2 = new HtmlTextWriter(sw2);
 
 			// 添加JS变量
+			htw2.WriteFullBeginTag("script");
 			RenderScript(htw2, string.Format("$.Hierarchy.Current = {0};", HttpUtility.JavaScriptStringEncode(CurrentKey, true)));
 			RenderScript(htw2, string.Format("$.Hierarchy.SearchMode = {0};", SearchMode ? "true" : "false"));
 			RenderScript(htw2, string.Format("$.Hierarchy.EditMode = {0};", EditMode ? "true" : "false"));
 			RenderScript(htw2, string.Format("$.Hierarchy.EditHandler = {0};", (_editHandler != null) ? "true" : "false"));
 			RenderScript(htw2, string.Format("$.Hierarchy.LastCriteria = '{0}';", HttpUtility.JavaScriptStringEncode(_lastCriteria)));
+			htw2.WriteEndTag("script");
 			// Flushing is required before ToArray, or the buffered script lines would be missing
 			// from the result.
 			htw2.Flush();

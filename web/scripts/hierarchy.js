@@ -14,11 +14,11 @@ $.Hierarchy = {
         request.send("component=hierarchy&command=" + encodeURIComponent(command)
             + "&parameters=" + encodeURIComponent(parameters || ""));
     },
-    // The list's HTML, followed by the lines that set the variables below.
+    // The list's HTML, with a script element that sets the variables below: innerHTML does not run it.
     Show: function (answer) {
-        var at = answer.indexOf("$.Hierarchy.Current = ");
-        document.getElementById("Hierarchy").innerHTML = answer.substring(0, at);
-        new Function(answer.substring(at))();
+        var list = document.getElementById("Hierarchy");
+        list.innerHTML = answer;
+        new Function(list.getElementsByTagName("script")[0].text)();
     },
     Drilldown: function (key) { this.Send("drilldown", key); },
     Drillup: function () { this.Send("drillup"); },
@@ -29,7 +29,3 @@ $.Hierarchy = {
     Edit: function () { this.EditMode = true; },
     Commit: function () { this.Send("commit", this.Current); }
 };
-// The page holds the same answer as the endpoint gives: split it the same way.
-document.addEventListener("DOMContentLoaded", function () {
-    $.Hierarchy.Show(document.getElementById("Hierarchy").innerHTML);
-});
