@@ -28,8 +28,8 @@ namespace AnalyzerMobile.Web.UI
 		public HierarchyList(bool reset)
 		{
 			//获取当前节点
-			var proxy = GetCurrent();
-			if (proxy == null || reset)
+			var current = GetCurrent();
+			if (current == null || reset)
 			{
 				if (reset)
 					System.Web.HttpContext.Current.Session.Remove(InstanceKey);
@@ -192,8 +192,7 @@ namespace AnalyzerMobile.Web.UI
 		/// </summary>
 		public static string GetResult()
 		{
-			InternalHierarchyList ctl = InternalList;
-			return ctl.RenderContent();
+			return InternalList.RenderContent();
         }
 		public override void RenderControl(HtmlTextWriter o)
 		{

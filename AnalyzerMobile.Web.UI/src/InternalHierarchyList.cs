@@ -471,20 +471,20 @@ namespace AnalyzerMobile.Web.UI
 			RenderFooter(swo);
 
 			MemoryStream ms = new MemoryStream();
-			StreamWriter sw2 = new StreamWriter(ms, new UnicodeEncoding(false, false));
-			HtmlTextWriter htw2 = new HtmlTextWriter(sw2);
+			StreamWriter streamWriter = new StreamWriter(ms, new UnicodeEncoding(false, false));
+			HtmlTextWriter scriptWriter = new HtmlTextWriter(streamWriter);
 
 			// 添加JS变量
-			htw2.WriteFullBeginTag("script");
-			RenderScript(htw2, string.Format("$.Hierarchy.Current = {0};", HttpUtility.JavaScriptStringEncode(CurrentKey, true)));
-			RenderScript(htw2, string.Format("$.Hierarchy.SearchMode = {0};", SearchMode ? "true" : "false"));
-			RenderScript(htw2, string.Format("$.Hierarchy.EditMode = {0};", EditMode ? "true" : "false"));
-			RenderScript(htw2, string.Format("$.Hierarchy.EditHandler = {0};", (_editHandler != null) ? "true" : "false"));
-			RenderScript(htw2, string.Format("$.Hierarchy.LastCriteria = '{0}';", HttpUtility.JavaScriptStringEncode(_lastCriteria)));
-			htw2.WriteEndTag("script");
+			scriptWriter.WriteFullBeginTag("script");
+			RenderScript(scriptWriter, string.Format("$.Hierarchy.Current = {0};", HttpUtility.JavaScriptStringEncode(CurrentKey, true)));
+			RenderScript(scriptWriter, string.Format("$.Hierarchy.SearchMode = {0};", SearchMode ? "true" : "false"));
+			RenderScript(scriptWriter, string.Format("$.Hierarchy.EditMode = {0};", EditMode ? "true" : "false"));
+			RenderScript(scriptWriter, string.Format("$.Hierarchy.EditHandler = {0};", (_editHandler != null) ? "true" : "false"));
+			RenderScript(scriptWriter, string.Format("$.Hierarchy.LastCriteria = '{0}';", HttpUtility.JavaScriptStringEncode(_lastCriteria)));
+			scriptWriter.WriteEndTag("script");
 			// Flushing is required before ToArray, or the buffered script lines would be missing
 			// from the result.
-			htw2.Flush();
+			scriptWriter.Flush();
 
 			return sw.ToString() + Encoding.Unicode.GetString(ms.ToArray());
 		}
