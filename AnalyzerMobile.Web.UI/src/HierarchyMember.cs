@@ -10,20 +10,6 @@ namespace AnalyzerMobile.Web.UI
 	/// </summary>
 	public class HierarchyMember
 	{
-		#region Fields
-		private MemberType _type;
-		private string _key;
-		private string _caption;
-		private bool _editable;
-		private string _editText;
-		private bool _isLeaf;
-		private string _icon;
-		private Color _backgroundColor;
-		private MemberClickAction _clickAction;
-		private string _redirectUrl;
-		private string _clientScript;
-		private InternalHierarchyList _owner;
-		#endregion
 		#region Constructors
 		public HierarchyMember(MemberType type)
 		{
@@ -98,9 +84,7 @@ namespace AnalyzerMobile.Web.UI
 			o.WriteAttribute("style", "width:90%");
 			o.Write(HtmlTextWriter.TagRightChar);
 
-#region LITERAL CONTENT
 			o.Write(HttpUtility.HtmlEncode(Caption));
-#endregion
 
 			o.WriteEndTag("a");
 			o.WriteBeginTag("img");

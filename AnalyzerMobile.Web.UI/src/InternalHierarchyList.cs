@@ -30,7 +30,6 @@ namespace AnalyzerMobile.Web.UI
 		private string _commitButtonText;
 		private string _editStateNormal;
 		private string _editStateSelected;
-		private bool _isEmpty = true;
 		private bool _editMode = false;
 		private bool _searchMode = false;
 		private string _lastCriteria;
@@ -342,9 +341,7 @@ namespace AnalyzerMobile.Web.UI
 				o.WriteBeginTag("div");
 				o.WriteAttribute("style", "float:left;width:20%;font-size:12px;text-align:right");
 				o.Write(HtmlTextWriter.TagRightChar);
-#region LITERAL CONTENT
 				o.Write("现上一次查询内容：");
-#endregion
 				o.WriteEndTag("div");
 			}
 
