@@ -122,12 +122,11 @@ namespace AnalyzerMobile.Web.Handlers
                 case "println":
                     try
                     {
-                        OQL.TextPrintParameters p = new OQL.TextPrintParameters();
                         System.IO.StringReader sr = new System.IO.StringReader(parameters);
                         System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(OQL.TextPrintParameters));
                         // DTDs are prohibited and no resolver is set, so request XML cannot pull
                         // in external entities or files.
-                        p = (OQL.TextPrintParameters)xs.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
+                        OQL.TextPrintParameters p = (OQL.TextPrintParameters)xs.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
 
                         string fontname = p.PAGEATTRIBUTES.FONTNAME;
                         // float.Parse and Double.Parse use the server's current culture, so a
@@ -151,10 +150,9 @@ namespace AnalyzerMobile.Web.Handlers
                 case "saveas":
                     try
                     {
-                        OQL.ViewOnlyHTMLSaveParameters p = new OQL.ViewOnlyHTMLSaveParameters();
                         System.IO.StringReader sr = new System.IO.StringReader(parameters);
                         System.Xml.Serialization.XmlSerializer xs = new System.Xml.Serialization.XmlSerializer(typeof(OQL.ViewOnlyHTMLSaveParameters));
-                        p = (OQL.ViewOnlyHTMLSaveParameters)xs.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
+                        OQL.ViewOnlyHTMLSaveParameters p = (OQL.ViewOnlyHTMLSaveParameters)xs.Deserialize(XmlReader.Create(sr, new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
 
                         string filename = ViewOnlyUtility.ConvertToXPTFileName(p.FILENAME);
 
@@ -229,16 +227,13 @@ namespace AnalyzerMobile.Web.Handlers
             }
 
             HttpApplication app = HttpContext.Current.ApplicationInstance;
-            string root = AmConstant.React;
-            root = app.Request.Url.GetLeftPart(UriPartial.Authority) + root;
+            string root = app.Request.Url.GetLeftPart(UriPartial.Authority) + AmConstant.React;
 
             string url = app.Request.Url.GetLeftPart(UriPartial.Path);
             // The path is checked against the React constant minus its first character to choose
             // whether key starts a query string or is appended to one.
             url += url.EndsWith(AmConstant.React.Substring(1)) ? "?" : "&";
             url += AmConstant.Key + "=" + HttpContext.Current.Server.UrlEncode(key);
-
-            AjaxResponse response;
 
             if (isFavorite)
             {
@@ -262,8 +257,7 @@ namespace AnalyzerMobile.Web.Handlers
                 // a missing key parameter makes Split throw.
                 MetaHelper.RemoveFavorites(new List<string>(key.Split(AmConstant.Comma)));
             }
-            response = AjaxResponse.Empty;
-            return response;
+            return AjaxResponse.Empty;
         }
     }
 
