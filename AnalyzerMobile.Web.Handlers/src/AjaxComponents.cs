@@ -73,20 +73,18 @@ namespace AnalyzerMobile.Web.Handlers
         {
             AjaxResponse response = new AjaxResponse(ContentType.HTML, String.Empty);
 
-            {
-                ReportViewer viewer = ReportViewer.ReportViewerSession;
+            ReportViewer viewer = ReportViewer.ReportViewerSession;
 
-                // The sheet list is only fetched over an open connection; otherwise the client
-                // gets an empty HTML response.
-                if (viewer != null && viewer.State == AMReport.ConnectionState.Open)
+            // The sheet list is only fetched over an open connection; otherwise the client
+            // gets an empty HTML response.
+            if (viewer != null && viewer.State == AMReport.ConnectionState.Open)
+            {
+                viewer.RetrieveList();
+                if (viewer.SheetList != null)
                 {
-                    viewer.RetrieveList();
-                    if (viewer.SheetList != null)
-                    {
-                        // A successful fetch changes the type from HTML to TEXT, which the client
-                        // can use to tell the two outcomes apart.
-                        response = new AjaxResponse(ContentType.TEXT, viewer.SheetList);
-                    }
+                    // A successful fetch changes the type from HTML to TEXT, which the client
+                    // can use to tell the two outcomes apart.
+                    response = new AjaxResponse(ContentType.TEXT, viewer.SheetList);
                 }
             }
             return response;
@@ -96,13 +94,10 @@ namespace AnalyzerMobile.Web.Handlers
         {
             AjaxResponse response = new AjaxResponse();
 
+            ReportViewer viewer = ReportViewer.ReportViewerSession;
+            if (viewer != null && viewer.Sheets.Length > 0)
             {
-
-                ReportViewer viewer = ReportViewer.ReportViewerSession;
-                if (viewer != null && viewer.Sheets.Length > 0)
-                {
-                    response = new AjaxResponse(ContentType.TEXT, viewer.Sheets);
-                }
+                response = new AjaxResponse(ContentType.TEXT, viewer.Sheets);
             }
 
             return response;
@@ -417,9 +412,7 @@ namespace AnalyzerMobile.Web.Handlers
         private static List<HierarchyMember> QueryFavorites()
         {
             List<HierarchyMember> items = new List<HierarchyMember>();
-            {
-                ViewOnlyUtility.AddFavoritesToItemCollection(items);
-            }
+            ViewOnlyUtility.AddFavoritesToItemCollection(items);
             return items;
         }
 
@@ -432,35 +425,33 @@ namespace AnalyzerMobile.Web.Handlers
         {
             List<HierarchyMember> items = new List<HierarchyMember>();
 
+            Katalog k = ConnectionHelper.Connect().Services.Katalog;
+
+            CatalogItem ci = k.GetCatalogItem(key);
+
+
+            if (ci != null)
             {
-                Katalog k = ConnectionHelper.Connect().Services.Katalog;
+                // Only children of the recent-reports item get a small icon.
+                bool recent = ci.Key.Equals(AmConstant.MyRecentReports);
 
-                CatalogItem ci = k.GetCatalogItem(key);
-
-
-                if (ci != null)
+                Collection c = k.GetChildren(ci);
+                foreach (var item in c.Items)
                 {
-                    // Only children of the recent-reports item get a small icon.
-                    bool recent = ci.Key.Equals(AmConstant.MyRecentReports);
-
-                    Collection c = k.GetChildren(ci);
-                    foreach (var item in c.Items)
+                    // Do not make report title as hyper link
+                    HierarchyMember m;
+                    if (recent)
                     {
-                        // Do not make report title as hyper link
-                        HierarchyMember m;
-                        if (recent)
-                        {
-                            m = new HierarchyMember(item.Key, item.Name, Resources.GetIconURL(item, "small"), MemberClickAction.Drilldown);
-                        }
-                        else
-                        {
-                            m = new HierarchyMember(item.Key, item.Name);
-                        }
-
-                        items.Add(m);
+                        m = new HierarchyMember(item.Key, item.Name, Resources.GetIconURL(item, "small"), MemberClickAction.Drilldown);
+                    }
+                    else
+                    {
+                        m = new HierarchyMember(item.Key, item.Name);
                     }
 
+                    items.Add(m);
                 }
+
             }
             return items;
         }
@@ -471,23 +462,21 @@ namespace AnalyzerMobile.Web.Handlers
             List<HierarchyMember> items = new List<HierarchyMember>();
 
             KeywordComposer composer = new KeywordComposer(criteria);
-                composer.Compose();
+            composer.Compose();
             // A criteria string that fails to compose returns an empty list rather than an error.
             if (!composer.IsError)
             {
                 keywords filter = composer.KeyWords;
 
                 Katalog k = ConnectionHelper.Connect().Services.Katalog;
-                    Collection c = k.SearchCatalog(filter);
+                Collection c = k.SearchCatalog(filter);
 
-                    foreach (var item in c.Items)
-                    {
-                        items.Add(
-                        new HierarchyMember(item.Key, item.Name)
-                    );
-                    }
+                foreach (var item in c.Items)
+                {
+                    items.Add(new HierarchyMember(item.Key, item.Name));
+                }
             }
-                
+
             return items;
         }
 
