@@ -41,7 +41,7 @@ namespace AnalyzerMobile.Web.Initialization
         public static void End()
         {
             // Relies on Start having assigned the logger.
-            HttpRuntime.Log.Info(String.Format("系统停止运行"));
+            HttpRuntime.Log.Info("系统停止运行");
         }
 
 
